@@ -29,8 +29,8 @@ namespace Compress_Images
                     image.Format = MagickFormat.WebP;
                     image.Strip();
                     image.Quality = 100;
-                    image.Settings.SetDefine(MagickFormat.Wbmp, "compression-level", "9");
-                    image.Settings.SetDefine(MagickFormat.Wbmp, "filter", "5");
+                    image.Settings.SetDefine(MagickFormat.WebP, "compression-level", "9");
+                    image.Settings.SetDefine(MagickFormat.WebP, "filter", "5");
 
                     int currentQuality = 100;
 
