@@ -32,7 +32,7 @@ namespace Compress_Images
                     image.Settings.SetDefine(MagickFormat.WebP, "compression-level", "9");
                     image.Settings.SetDefine(MagickFormat.WebP, "filter", "5");
 
-                    int currentQuality = 100;
+                    int currentScale = 100;
 
                     while (true)
                     {
@@ -47,7 +47,7 @@ namespace Compress_Images
                             // The counter starts at 100 and drops by 5 per pass, so after 15
                             // resizes it reaches 25 and the result is written even if it still
                             // exceeds 1MB.
-                            if (ms.Length <= MaxFileSizeBytes || currentQuality < 30)
+                            if (ms.Length <= MaxFileSizeBytes || currentScale < 30)
                             {
                                 string outPath = Path.Combine(outputFolder, info.Name);
                                 File.WriteAllBytes(outPath, ms.ToArray());
@@ -55,10 +55,10 @@ namespace Compress_Images
                                 break;
                             }
 
-                            currentQuality -= 5;
+                            currentScale -= 5;
                             // Each resize applies to the already shrunk image, so the steps
                             // compound: 95% and then 90% leaves about 85.5% of the original width.
-                            image.Resize(new Percentage(currentQuality));
+                            image.Resize(new Percentage(currentScale));
                         }
                     }
                 }
